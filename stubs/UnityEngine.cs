@@ -164,7 +164,7 @@ namespace UnityEngine {
     }
 
     internal void Step () {
-      if (state == null || (when == null ? entered : !GetBool (when))) {
+      if (when == null ? entered : !GetBool (when)) {
         waited = 0;
       } else if (++waited >= frames) {
         waited = 0;
@@ -244,7 +244,7 @@ namespace UnityEngine {
     public static void Frame () {
       frame++;
       if (SceneManager.pending >= 0) {
-        foreach (var o in objects.Except (kept).ToList ()) Object.Destroy (o);
+        objects.RemoveAll (o => !kept.Contains (o));
         SceneManager.loaded = SceneManager.pending;
         SceneManager.pending = -1;
         SceneManager.scenes[SceneManager.loaded] ();
