@@ -12,7 +12,7 @@ public class GameSettings : MonoBehaviour
 	private string appId = "YOUR_ADMOB_APP_ID";
 
 	//for interstitial
-  	private string addUnitId = "YOUR_INTERSTITIAL_AD_UNIT_ID"; 
+  	private string adUnitId = "YOUR_INTERSTITIAL_AD_UNIT_ID"; 
  	private string gdprStatus = "";
 	InterstitialAd interstitial;
     private bool newAdLoaded = false;
@@ -29,7 +29,7 @@ public class GameSettings : MonoBehaviour
 
 		MobileAds.Initialize (appId);
 		
-        interstitial = new InterstitialAd (addUnitId);
+        interstitial = new InterstitialAd (adUnitId);
         interstitial.OnAdClosed += HandleOnAdClosed;
         interstitial.OnAdFailedToLoad += HandleOnAdFailedToLoad;
         interstitial.OnAdLoaded += HandleOnAdLoaded;
