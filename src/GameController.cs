@@ -46,11 +46,11 @@ public class GameController : MonoBehaviour {
 
     // Expects three AudioSources in order: music, tap sound, win sound. The first one plays every
     // clip.
-    AudioSource[] audioClips = GetComponents<AudioSource> ();
-    audioSource = audioClips[0];
-    musicClip = audioClips[0].clip;
-    fartClip = audioClips[1].clip;
-    winClip = audioClips[2].clip;
+    AudioSource[] audioSources = GetComponents<AudioSource> ();
+    audioSource = audioSources[0];
+    musicClip = audioSources[0].clip;
+    fartClip = audioSources[1].clip;
+    winClip = audioSources[2].clip;
     
     if(gameSettings.GetMusicStatus())
       audioSource.PlayOneShot (musicClip);
